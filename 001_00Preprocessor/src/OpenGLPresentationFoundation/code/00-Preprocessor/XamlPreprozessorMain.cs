@@ -47,13 +47,13 @@ namespace XamlPreprozessor
 			}
 
 			if (path != null && path.StartsWith ("./"))
-				path = path.Replace ("./", Directory.GetCurrentDirectory().ToString());
+				path = path.Replace ("./", Directory.GetCurrentDirectory().ToString() + Path.DirectorySeparatorChar);
 			if (path != null && path.StartsWith ("../"))
 			{
 				var currentDir = new DirectoryInfo(Directory.GetCurrentDirectory());
 
 				if (path.StartsWith ("../../../../"))
-					path = path.Replace ("../../..", currentDir.Parent.Parent.Parent.Parent.FullName);
+					path = path.Replace ("../../../..", currentDir.Parent.Parent.Parent.Parent.FullName);
 				else if (path.StartsWith ("../../../"))
 					path = path.Replace ("../../..", currentDir.Parent.Parent.Parent.FullName);
 				else if (path.StartsWith ("../../"))
