@@ -1,4 +1,4 @@
-using System; using System.Collections.Generic; using System.Diagnostics; using System.Linq; using System.Runtime.CompilerServices; using System.Text; using System.Windows; using System.Windows.Markup; using System.Windows.Media.Animation;
+using System; using System.Collections.Generic; using System.Diagnostics; using System.Linq; using System.Runtime.CompilerServices; using System.Text; using System.Windows; using System.Windows.Markup;
 
 namespace OpfDesigner {
   /// <summary>One component of a Xaml-Based Application.</summary>

@@ -1,4 +1,4 @@
-using System; using System.Diagnostics; using System.Windows; using System.Windows.Controls; using System.Windows.Markup; using System.Windows.Media;
+using System; using System.Diagnostics; using System.Windows; using System.Windows.Controls; using System.Windows.Markup;
 namespace OpfDesigner {
   public partial class MainWindow : Window {
     /// <summary>Initialize a new instance of the MainWindow class.</summary>
