@@ -85,6 +85,7 @@ namespace OpfTests
 	<Window.Resources>
 		<sys:String x:Key=""Caption"">Say ""Hello""</sys:String>
 		<local:Gauge x:Key=""Shared"" Level=""3""/>
+		<Menu x:Key=""SharedMenu""><MenuItem Header=""Open""/></Menu>
 	</Window.Resources>
 	<StackPanel>
 		<Button Content=""{StaticResource Caption}"" Tag=""{StaticResource Shared}""/>
@@ -98,6 +99,7 @@ namespace OpfTests
 			Assert.Contains ("global::Demo.Controls.Gauge µµResource_1 = new global::Demo.Controls.Gauge ();\n\t\t\tµµResource_1.Level = @\"3\";", window);
 			Assert.Contains ("this.Resources.Add(\"Caption\", @\"Say \"\"Hello\"\"\");", window);
 			Assert.Contains ("this.Resources.Add(\"Shared\", µµResource_1);", window);
+			Assert.Contains ("Menu µµResource_2 = new Menu ();\n\t\t\tMenuItem µµResource_2_MenuItem_0 = null;\n\t\t\t// µµResource_2: MenuItem µµResource_2_MenuItem_0", window);
 			Assert.Contains ("µµthis_StackPanel_0_Button_0.Content = @\"Say \"\"Hello\"\"\";", window);
 			Assert.Contains ("µµthis_StackPanel_0_Button_0.Tag = µµResource_1;", window);
 			Assert.Contains ("public global::Demo.Controls.Gauge Gauge;", window);

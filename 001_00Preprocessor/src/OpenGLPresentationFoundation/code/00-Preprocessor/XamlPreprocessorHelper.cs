@@ -50,9 +50,12 @@ namespace XamlPreprozessor
 					typeName = "global::" + clrNamespace.Split (';')[0] + "." + typeName;
 
 				string resourceName = "µµResource_" + resources.Count;
-				string unusedDefinition = "";
+				string childDefinition = "";
+				string resourceInitialization = "";
 				resourceInstance += "\t\t\t" + typeName + " " + resourceName + " = new " + typeName + " ();\n";
-				ParseClassInstance (resourceName, ref unusedDefinition, ref resourceInstance, "", "\t\t\t", resourceNode, namespaces, resources);
+				ParseClassInstance (resourceName, ref childDefinition, ref resourceInitialization, "", "\t\t\t", resourceNode, namespaces, resources);
+				// The resource's child controls are no fields of the class, but local variables declared before their creation code
+				resourceInstance += childDefinition.Replace ("\t\tpublic ", "\t\t\t").Replace (";\n", " = null;\n") + resourceInitialization;
 				resources.Add (key.Value, resourceName);
 			}
 			return resources;
