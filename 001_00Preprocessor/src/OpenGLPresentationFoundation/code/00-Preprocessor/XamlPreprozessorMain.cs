@@ -47,7 +47,7 @@ namespace XamlPreprozessor
 			}
 
 			if (path != null && path.StartsWith ("./"))
-				path = path.Replace ("./", Directory.GetCurrentDirectory().ToString() + Path.DirectorySeparatorChar);
+				path = path.Replace ("./", Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar);
 			if (path != null && path.StartsWith ("../"))
 			{
 				var currentDir = new DirectoryInfo(Directory.GetCurrentDirectory());
